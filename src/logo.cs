@@ -1,0 +1,54 @@
+using System;
+using System.Collections;
+using UnityEngine;
+[Serializable]
+public class logo : MonoBehaviour
+	{
+		public GameObject mask;
+public GameObject title;
+public bool bright;
+public AudioClip logoaudio;
+		
+		/// <summary>
+		/// The mask starts opaque; after 2 seconds it fades out for 2.5 seconds, then fades back in
+		/// over 2 seconds before the menu loads.
+		/// </summary>
+		public virtual IEnumerator Start (){
+title.SetActive(false);
+var col = 1;
+var x = mask.renderer.material.color;
+x.a = col;
+mask.renderer.material.color = x;
+yield return new WaitForSeconds(1);
+title.SetActive(true);
+AudioSource.PlayClipAtPoint(logoaudio, Vector3.zero);
+yield return new WaitForSeconds(1);
+bright = true;
+yield return new WaitForSeconds(2.5f);
+bright = false;
+yield return new WaitForSeconds(2);
+title.SetActive(false);
+Application.LoadLevel("mainbar");
+}
+
+		
+		public virtual void  Update (){
+if (bright) {
+// Alpha moves one unit per second, so a full fade takes about a second and the checks stop it near
+// 0 or 1.
+if (mask.renderer.material.color.a > 0) {
+var colval = mask.renderer.material.color.a - Time.deltaTime;
+var x = mask.renderer.material.color;
+x.a = colval;
+mask.renderer.material.color = x;
+}
+} else {
+		if (mask.renderer.material.color.a < 1) {
+var colval2 = mask.renderer.material.color.a + Time.deltaTime;
+var x_2 = mask.renderer.material.color;
+x_2.a = colval2;
+mask.renderer.material.color = x_2;
+}
+}
+}
+	}

@@ -1,0 +1,61 @@
+using System;
+using UnityEngine;
+[Serializable]
+public class path : MonoBehaviour
+	{
+		public Transform[] aq;
+public Color rayColor = Color.white;
+public GameObject start_cube;
+public float path_length;
+public float[] every_path_length;
+		
+		/// <summary>
+		/// Builds the closed loop length over all waypoints, then for each waypoint the distance
+		/// left to the end measured from it, so the value falls from the full loop length.
+		/// </summary>
+		public virtual void  Start (){
+path_length = 0;
+every_path_length = new float[aq.Length];
+var i = 0;
+while (i < aq.Length) {
+if (i < aq.Length - 1) {
+path_length += Vector3.Distance(aq[i + 1].position, aq[i].position);
+} else {
+// The last waypoint joins back to the first, so the track is treated as a closed loop.
+path_length += Vector3.Distance(aq[i].position, aq[0].position);
+}
+i++;
+}
+var i_2 = 0;
+while (i_2 < aq.Length) {
+if (i_2 != 0) {
+if (i_2 != aq.Length) {
+every_path_length[i_2] = (every_path_length[i_2 - 1] - Vector3.Distance(aq[i_2].position, aq[i_2 - 1].position));
+} else {
+every_path_length[i_2] = (every_path_length[i_2 - 1] - Vector3.Distance(aq[i_2].position, aq[i_2 - 1].position));
+}
+} else {
+// Entry 0 holds the whole loop; each later entry subtracts the leg leading into it.
+every_path_length[i_2] = path_length;
+}
+i_2++;
+}
+}
+
+		
+		public virtual void  OnDrawGizmos (){
+Gizmos.color = rayColor;
+var i = 0;
+while (i < aq.Length) {
+var p1 = aq[i].position;
+// Starts at 1 because each line needs a previous waypoint; the closing leg back to the first is
+// not drawn.
+if (i > 0) {
+var p2 = aq[i - 1].position;
+Gizmos.DrawLine(p2, p1);
+Gizmos.DrawWireSphere(p1, 0.3f);
+}
+i++;
+}
+}
+	}
