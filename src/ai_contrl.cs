@@ -83,7 +83,7 @@ public class ai_contrl : MonoBehaviour {
 		wheelFL = car_control.wheel_collider_fl;
 		wheelFR = car_control.wheel_collider_fr;
 		wheelRL = car_control.wheel_collider_bl;
-		wheelRR = car_control.wheel_collider_bl;	
+		wheelRR = car_control.wheel_collider_br;	
 		
 		//stop wheels slipping
 		float stiff = 0.015f;
