@@ -85,7 +85,7 @@ public ingame_sys ingame_sys;
 	if(path_obj)
 	path_com = path_obj.GetComponent("path") as path;
 	if(path_com)
-	path = path_com.path;
+	path = path_com.aq;
 	WheelFrictionCurve friction = wheel_collider_fl.sidewaysFriction;
 	friction.stiffness = stiffness;
 	wheel_collider_fl.sidewaysFriction = friction;

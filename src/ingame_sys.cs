@@ -161,27 +161,27 @@ if (cam_control.car_control.final_pos == 1) {
 finalpos_uilabel.text = "1st";
 // Place pays (level + 1) times 2000, 1200 or 700; for example level 1, stage 2 in 1st gives 4000 +
 // 900 + 200 = 5100.
-final_money = (b.level + 1) * 2000;
+final_money = (CarSpawner.level + 1) * 2000;
 } else {
 		if (cam_control.car_control.final_pos == 2) {
 finalpos_uilabel.text = "2nd";
-final_money = (b.level + 1) * 1200;
+final_money = (CarSpawner.level + 1) * 1200;
 } else {
 		if (cam_control.car_control.final_pos == 3) {
 finalpos_uilabel.text = "3rd";
-final_money = (b.level + 1) * 700;
+final_money = (CarSpawner.level + 1) * 700;
 } else {
 // Every place past 3rd gets the suffix "th" and only the base level and stage payout.
 finalpos_uilabel.text = cam_control.car_control.final_pos + "th";
 }
 }
 }
-final_money += b.level * 900 + b.stage * 100;
+final_money += CarSpawner.level * 900 + CarSpawner.stage * 100;
 money_uilabel.text = final_money + "$";
 // Best place is stored under key level * 9 + stage; 0 means no result yet, so any place replaces
 // it.
-if (cam_control.car_control.final_pos < PlayerPrefs.GetInt((b.level * 9 + b.stage).ToString()) || PlayerPrefs.GetInt((b.level * 9 + b.stage).ToString()) == 0) {
-PlayerPrefs.SetInt((b.level * 9 + b.stage).ToString(), cam_control.car_control.final_pos);
+if (cam_control.car_control.final_pos < PlayerPrefs.GetInt((CarSpawner.level * 9 + CarSpawner.stage).ToString()) || PlayerPrefs.GetInt((CarSpawner.level * 9 + CarSpawner.stage).ToString()) == 0) {
+PlayerPrefs.SetInt((CarSpawner.level * 9 + CarSpawner.stage).ToString(), cam_control.car_control.final_pos);
 }
 PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") + final_money);
 yield return new WaitForSeconds(3);

@@ -38,7 +38,7 @@ public class mainbar : MonoBehaviour
 	public GameObject   stage_all;
 	public GameObject   level_all;
 
-	public car_spawner  born_car;
+	public CarSpawner  born_car;
 	public int          car_id;
 
 	public GameObject   bar_lock;
@@ -262,11 +262,11 @@ public class mainbar : MonoBehaviour
 
 	public IEnumerator load_race()
 	{
-		// The chosen car, level and stage are handed over in static fields on car_spawner, because
+		// The chosen car, level and stage are handed over in static fields on CarSpawner, because
 		// this object is gone after the scene load.
-		car_spawner.car_id = car_id;
-		car_spawner.level = level;
-		car_spawner.stage = final_stage;
+		CarSpawner.car_id = car_id;
+		CarSpawner.level = level;
+		CarSpawner.stage = final_stage;
 		yield return new WaitForSeconds(1.5f);
 		// Index into race_track is level*9 + final_stage - 1, so level 1 stage 4 reads entry 12;
 		// the "track_0" prefix assumes the stored value plus one stays a single digit.
