@@ -43,7 +43,7 @@ public static class Game
 		{
 			switch (w[0])
 			{
-				case "tap": Tap(w[1]); break;
+				case "tap": Tap(w.Length > 1 ? w[1] : ""); break;
 				case "touch": Input.touches = w.Skip(1).Select(x => new Touch { position = new Vector2(float.Parse(x, CultureInfo.InvariantCulture), Screen.height / 2f) }).ToArray(); break;
 				case "tilt": Input.acceleration = new Vector3(F(1), 0, 0); break;
 				case "wait": Host.Run(F(1)); break;
@@ -63,9 +63,9 @@ public static class Game
 				default: Host.Log("unknown command: " + line); return;
 			}
 		}
-		catch (Exception e) when (w[0] != "tap" && (e is NullReferenceException || e is ArgumentOutOfRangeException))
+		catch (Exception e)
 		{
-			Host.Log("no car for: " + line);
+			Host.Log("can't " + line + ": " + e.Message);
 			return;
 		}
 		if (w[0] != "wait")

@@ -112,7 +112,7 @@ namespace UnityEngine
 		public void StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-			Host.invokes.Add(new Host.Repeat { owner = this, method = methodName, next = Time.time + time, rate = repeatRate });
+			Host.invokes.Add(new Host.Repeat { owner = this, method = methodName, next = Host.clock + time, rate = repeatRate });
 
 		public static void print(object message) => Host.Log(message?.ToString());
 	}

@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1;
 		public static float deltaTime => Host.step * timeScale;
-		public static float time { get; internal set; }
 	}
 
 	public struct Touch
@@ -99,7 +98,7 @@ namespace UnityEngine
 		internal class Repeat { public MonoBehaviour owner; public string method; public double next; public float rate; }
 		static readonly List<Routine> routines = new List<Routine>();
 		internal static readonly List<Repeat> invokes = new List<Repeat>();
-		static double clock;
+		internal static double clock;
 		static int frame;
 
 		/// <summary>Replaces the whole scene with the one built for this name.</summary>
@@ -131,7 +130,6 @@ namespace UnityEngine
 		{
 			frame++;
 			clock += Time.deltaTime;
-			Time.time = (float)clock;
 			StartAll();
 			Each("FixedUpdate");
 			Each("Update");

@@ -42,11 +42,10 @@ public class RaceTests : Play
 			Load("track_01");
 			Assert.Equal(3, Ai.Length);
 			Assert.All(Ai, a => Assert.InRange(int.Parse(a.gameObject.name.Substring(4)), first, last));
+			var bonus = (level * 9 + 3) / 45.1f;
+			Assert.All(Ai, a => Assert.InRange(a.maxTorque, 45 + bonus * 34, 55 + bonus * 34));
+			Assert.All(Ai, a => Assert.InRange(a.topSpeed, 170 + bonus * 280, 190 + bonus * 280));
 		}
-		CarSpawner.level = 2;
-		Load("track_01");
-		Assert.All(Ai, a => Assert.InRange(a.maxTorque, 60.8f, 70.9f));
-		Assert.All(Ai, a => Assert.InRange(a.topSpeed, 300.3f, 320.4f));
 	}
 
 	[Fact]
@@ -166,13 +165,14 @@ public class RaceTests : Play
 	public void Flipped_cars_are_righted_and_a_stuck_ai_car_is_put_back_on_the_path()
 	{
 		Race();
-		var p = Player.transform;
-		var y = p.position.y;
+		var (p, ai) = (Player.transform, Ai[0].transform);
+		var (y, aiy) = (p.position.y, ai.position.y);
+		ai.rigidbody.velocity = Vector3.forward * 10;
 		Do("flip", "flip 0");
-		Assert.True(p.up.y < 0 && Ai[0].transform.up.y < 0);
+		Assert.True(p.up.y < 0 && ai.up.y < 0);
 		Do("wait 3.5");
-		Assert.True(p.up.y > 0.99f && Ai[0].transform.up.y > 0.99f);
-		Assert.Equal(y + 1, p.position.y, 3);
+		Assert.True(p.up.y > 0.99f && ai.up.y > 0.99f);
+		Assert.Equal((y + 1, aiy + 1), (p.position.y, ai.position.y));
 		var stuck = Ai[2].transform;
 		stuck.position = new Vector3(500, -300, 500);
 		Do("wait 0.4");
