@@ -14,7 +14,7 @@ public static class Game
 
 	public static void Begin(string prefs)
 	{
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		PlayerPrefs.Open(prefs);
 		Host.build = name =>
 		{

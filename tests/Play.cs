@@ -17,6 +17,7 @@ public abstract class Play : IDisposable
 	protected Play()
 	{
 		File.Delete(prefs);
+		(CarSpawner.level, CarSpawner.stage, CarSpawner.car_id, loading.levelname) = (0, 0, 0, null);
 		Host.Log = log.Add;
 		Game.Begin(prefs);
 	}
