@@ -89,7 +89,7 @@ namespace UnityEngine
 	{
 		public static Action<string> build;
 		public static Action<string> Log = Console.WriteLine;
-		public static float step = 1 / 30f;
+		internal const float step = 1 / 30f;
 		public static bool quit;
 		internal static string next;
 		public static readonly List<GameObject> scene = new List<GameObject>();
