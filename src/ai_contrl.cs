@@ -66,6 +66,7 @@ public class ai_contrl : MonoBehaviour {
 	public float fliptime;
 	
 	public virtual void  Start (){
+		Main();
 		
 		real_lap = 1;
 		// Moves the centre of mass down to the body's local origin height, which makes the car

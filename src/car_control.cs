@@ -76,6 +76,7 @@ public ingame_sys ingame_sys;
 	
 	// Use this for initialization
 	void Start () {
+	Main();
 	real_lap = 1;
 	ai_contrl a =    gameObject.GetComponent("ai_contrl") as ai_contrl;
 	a.enabled = false;

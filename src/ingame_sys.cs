@@ -34,6 +34,7 @@ public GameObject[] all_car;
 		/// steps; start_count reaching 0 is what lets Update show race labels.
 		/// </summary>
 		public virtual IEnumerator Start (){
+Main();
 ad_setup();
 ad_show();
 var col = 1;

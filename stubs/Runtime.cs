@@ -82,7 +82,7 @@ namespace UnityEngine
 
 	/// <summary>
 	/// The host's hooks: the part the Unity player plays. It builds a scene for a name, runs frames
-	/// (Main and Start once, then FixedUpdate, Update, coroutines, InvokeRepeating, LateUpdate) and
+	/// (Start once, then FixedUpdate, Update, coroutines, InvokeRepeating, LateUpdate) and
 	/// prints what scripts print or play.
 	/// </summary>
 	public static class Host
@@ -160,7 +160,7 @@ namespace UnityEngine
 		static IEnumerable<MonoBehaviour> Running() =>
 			scene.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.components.ToArray()).OfType<MonoBehaviour>();
 
-		// Main, then Start (a coroutine when it returns IEnumerator), once each script is enabled on an active object.
+		// Start (a coroutine when it returns IEnumerator), once each script is enabled on an active object.
 		static void StartAll()
 		{
 			for (bool any = true; any;)
@@ -171,7 +171,6 @@ namespace UnityEngine
 					if (b.started || !b.enabled || b.destroyed || !b.gameObject.activeInHierarchy)
 						continue;
 					b.started = any = true;
-					Call(b, "Main");
 					if (Call(b, "Start") is IEnumerator e)
 						StartCoroutine(b, e);
 				}
