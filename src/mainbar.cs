@@ -81,15 +81,13 @@ public class mainbar : MonoBehaviour
 		if (PlayerPrefs.GetInt("graphic") == 1)
 		{
 			graphic_uilabel.text = "GRAPHIC: MIDDLE";
-			// The scale used here at startup is 0.65, while ui_graphic uses 0.7 for the same
-			// setting; the same difference exists between 0.4 here and 0.5 there.
-			Screen.SetResolution ( (int)(PlayerPrefs.GetInt("width")*0.65f) , (int)(PlayerPrefs.GetInt("height")*0.65f) , true);
+			Screen.SetResolution ( (int)(PlayerPrefs.GetInt("width")*0.7f) , (int)(PlayerPrefs.GetInt("height")*0.7f) , true);
 
 		}
 		else if (PlayerPrefs.GetInt("graphic") == 2)
 		{
 			graphic_uilabel.text = "GRAPHIC: LOW";
-			Screen.SetResolution ( (int)(PlayerPrefs.GetInt("width")*0.4f) , (int)(PlayerPrefs.GetInt("height")*0.4f) , true);
+			Screen.SetResolution ( (int)(PlayerPrefs.GetInt("width")*0.5f) , (int)(PlayerPrefs.GetInt("height")*0.5f) , true);
 		}
 
 		float i;

@@ -29,10 +29,10 @@ public class MenuTests : Play
 		Assert.Equal(("GRAPHIC: HIGH", 1280, 0), (Text("graphic"), Screen.width, PlayerPrefs.GetInt("graphic")));
 		Do("tap ui_graphic");
 		Load("mainbar");
-		Assert.Equal(("GRAPHIC: MIDDLE", 832, 467), (Text("graphic"), Screen.width, Screen.height));
+		Assert.Equal(("GRAPHIC: MIDDLE", 896, 504), (Text("graphic"), Screen.width, Screen.height));
 		PlayerPrefs.SetInt("graphic", 2);
 		Load("mainbar");
-		Assert.Equal(("GRAPHIC: LOW", 512, 288), (Text("graphic"), Screen.width, Screen.height));
+		Assert.Equal(("GRAPHIC: LOW", 640, 360), (Text("graphic"), Screen.width, Screen.height));
 	}
 
 	[Fact]
