@@ -175,7 +175,7 @@ public static class Scenes
 	{
 		var p = Obj("path", tag: "path").AddComponent<path>();
 		var loop = new[] { (0, 0), (0, 100), (60, 160), (120, 100), (120, 0), (120, -100), (60, -160), (0, -100) };
-		p.aq = loop.Select((w, i) => Obj("waypoint_" + i, p.gameObject, x: w.Item1, z: w.Item2).transform).ToArray();
+		p.waypoints = loop.Select((w, i) => Obj("waypoint_" + i, p.gameObject, x: w.Item1, z: w.Item2).transform).ToArray();
 		p.start_cube = Obj("start_line", p.gameObject);
 		p.start_cube.AddComponent<Collider>();
 		Obj("verge", tag: "low").AddComponent<Collider>();

@@ -78,7 +78,7 @@ public class ai_contrl : MonoBehaviour {
 		if (path_obj)
 		path_com = (path)path_obj.GetComponent("path");
 		if (path_com)
-		path = path_com.aq;
+		path = path_com.waypoints;
 		
 		
 		wheelFL = car_control.wheel_collider_fl;

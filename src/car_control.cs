@@ -86,7 +86,7 @@ public ingame_sys ingame_sys;
 	if(path_obj)
 	path_com = path_obj.GetComponent("path") as path;
 	if(path_com)
-	path = path_com.aq;
+	path = path_com.waypoints;
 	WheelFrictionCurve friction = wheel_collider_fl.sidewaysFriction;
 	friction.stiffness = stiffness;
 	wheel_collider_fl.sidewaysFriction = friction;

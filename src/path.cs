@@ -3,7 +3,7 @@ using UnityEngine;
 [Serializable]
 public class path : MonoBehaviour
 	{
-		public Transform[] aq;
+		public Transform[] waypoints;
 public Color rayColor = Color.white;
 public GameObject start_cube;
 public float path_length;
@@ -15,30 +15,30 @@ public float[] every_path_length;
 		/// </summary>
 		public virtual void  Start (){
 path_length = 0;
-every_path_length = new float[aq.Length];
+every_path_length = new float[waypoints.Length];
 var i = 0;
-while (i < aq.Length) {
-if (i < aq.Length - 1) {
-path_length += Vector3.Distance(aq[i + 1].position, aq[i].position);
+while (i < waypoints.Length) {
+if (i < waypoints.Length - 1) {
+path_length += Vector3.Distance(waypoints[i + 1].position, waypoints[i].position);
 } else {
 // The last waypoint joins back to the first, so the track is treated as a closed loop.
-path_length += Vector3.Distance(aq[i].position, aq[0].position);
+path_length += Vector3.Distance(waypoints[i].position, waypoints[0].position);
 }
 i++;
 }
-var i_2 = 0;
-while (i_2 < aq.Length) {
-if (i_2 != 0) {
-if (i_2 != aq.Length) {
-every_path_length[i_2] = (every_path_length[i_2 - 1] - Vector3.Distance(aq[i_2].position, aq[i_2 - 1].position));
+var j = 0;
+while (j < waypoints.Length) {
+if (j != 0) {
+if (j != waypoints.Length) {
+every_path_length[j] = (every_path_length[j - 1] - Vector3.Distance(waypoints[j].position, waypoints[j - 1].position));
 } else {
-every_path_length[i_2] = (every_path_length[i_2 - 1] - Vector3.Distance(aq[i_2].position, aq[i_2 - 1].position));
+every_path_length[j] = (every_path_length[j - 1] - Vector3.Distance(waypoints[j].position, waypoints[j - 1].position));
 }
 } else {
 // Entry 0 holds the whole loop; each later entry subtracts the leg leading into it.
-every_path_length[i_2] = path_length;
+every_path_length[j] = path_length;
 }
-i_2++;
+j++;
 }
 }
 
@@ -46,12 +46,12 @@ i_2++;
 		public virtual void  OnDrawGizmos (){
 Gizmos.color = rayColor;
 var i = 0;
-while (i < aq.Length) {
-var p1 = aq[i].position;
+while (i < waypoints.Length) {
+var p1 = waypoints[i].position;
 // Starts at 1 because each line needs a previous waypoint; the closing leg back to the first is
 // not drawn.
 if (i > 0) {
-var p2 = aq[i - 1].position;
+var p2 = waypoints[i - 1].position;
 Gizmos.DrawLine(p2, p1);
 Gizmos.DrawWireSphere(p1, 0.3f);
 }

@@ -127,8 +127,8 @@ public class RaceTests : Play
 		ai.transform.position = new Vector3(100, 0, 50);
 		ai.GetSteer();
 		Assert.True(ai.newSteer < 0);
-		ai.currentPathObj = Loop.aq.Length - 1;
-		ai.transform.position = Loop.aq[^1].position;
+		ai.currentPathObj = Loop.waypoints.Length - 1;
+		ai.transform.position = Loop.waypoints[^1].position;
 		ai.GetSteer();
 		Assert.Equal(0, ai.currentPathObj);
 	}
@@ -176,7 +176,7 @@ public class RaceTests : Play
 		var stuck = Ai[2].transform;
 		stuck.position = new Vector3(500, -300, 500);
 		Do("wait 0.4");
-		Assert.Contains(Loop.aq, w => Vector3.Distance(w.position, stuck.position) <= 2);
+		Assert.Contains(Loop.waypoints, w => Vector3.Distance(w.position, stuck.position) <= 2);
 	}
 
 	[Fact]
@@ -261,12 +261,12 @@ public class RaceTests : Play
 		Assert.Equal(loop - 100, Loop.every_path_length[1], 2);
 		var p = Player;
 		p.currentPathObj = 1;
-		p.transform.position = Loop.aq[2].position;
+		p.transform.position = Loop.waypoints[2].position;
 		p.GetSteer();
 		Assert.Equal(2, p.currentPathObj);
-		Assert.Equal(loop * 3 - 100 - Vector3.Distance(Loop.aq[1].position, Loop.aq[2].position), p.road_last, 2);
-		p.currentPathObj = Loop.aq.Length - 1;
-		p.transform.position = Loop.aq[0].position;
+		Assert.Equal(loop * 3 - 100 - Vector3.Distance(Loop.waypoints[1].position, Loop.waypoints[2].position), p.road_last, 2);
+		p.currentPathObj = Loop.waypoints.Length - 1;
+		p.transform.position = Loop.waypoints[0].position;
 		p.GetSteer();
 		Assert.Equal(0, p.currentPathObj);
 		Assert.Equal(loop * 3, p.road_last, 2);
