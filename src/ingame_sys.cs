@@ -37,10 +37,9 @@ public GameObject[] all_car;
 Main();
 ad_setup();
 ad_show();
-var col = 1;
-var x = cam_control.mask.renderer.material.color;
-x.a = col;
-cam_control.mask.renderer.material.color = x;
+var color = cam_control.mask.renderer.material.color;
+color.a = 1;
+cam_control.mask.renderer.material.color = color;
 ingameui.SetActive(false);
 minimap_cam.SetActive(false);
 music.SetActive(false);
@@ -92,21 +91,18 @@ time_uilabel.text = "TIME          " + cam_control.car_control.race_time.ToStrin
 if (final_score_bar.activeSelf) {
 // While the score bar is up the mask fades in at half alpha per second; before the start it fades
 // out at 0.4 per second.
-var colval = cam_control.mask.renderer.material.color.a + Time.deltaTime * 0.5f;
-var x = cam_control.mask.renderer.material.color;
-x.a = colval;
-cam_control.mask.renderer.material.color = x;
+var color = cam_control.mask.renderer.material.color;
+color.a = cam_control.mask.renderer.material.color.a + Time.deltaTime * 0.5f;
+cam_control.mask.renderer.material.color = color;
 } else {
-var col1 = 0;
-var x_2 = cam_control.mask.renderer.material.color;
-x_2.a = col1;
-cam_control.mask.renderer.material.color = x_2;
+var color = cam_control.mask.renderer.material.color;
+color.a = 0;
+cam_control.mask.renderer.material.color = color;
 }
 } else {
-var colval2 = cam_control.mask.renderer.material.color.a - Time.deltaTime * 0.4f;
-var x_3 = cam_control.mask.renderer.material.color;
-x_3.a = colval2;
-cam_control.mask.renderer.material.color = x_3;
+var color = cam_control.mask.renderer.material.color;
+color.a = cam_control.mask.renderer.material.color.a - Time.deltaTime * 0.4f;
+cam_control.mask.renderer.material.color = color;
 }
 }
 

@@ -10,8 +10,7 @@ public GameObject bar;
 public Material[] loading_mt;
 		
 		public virtual IEnumerator Start (){
-var mt = default(float);
-mt = UnityEngine.Random.value;
+var mt = UnityEngine.Random.value;
 // Picks one of three materials with roughly equal odds, so loading_mt needs at least three
 // entries.
 if (mt < 0.33f) {
@@ -24,15 +23,13 @@ bar.renderer.material = loading_mt[2];
 }
 }
 if (UnityEngine.Random.value > 0.5f) {
-var local = 2.5f;
-var x = bar.transform.localPosition;
-x.y = local;
-bar.transform.localPosition = x;
+var pos = bar.transform.localPosition;
+pos.y = 2.5f;
+bar.transform.localPosition = pos;
 } else {
-var local_1 = -2.5f;
-var x_2 = bar.transform.localPosition;
-x_2.y = local_1;
-bar.transform.localPosition = x_2;
+var pos = bar.transform.localPosition;
+pos.y = -2.5f;
+bar.transform.localPosition = pos;
 }
 // Holds the loading screen for one second before loading.
 yield return new WaitForSeconds(1);

@@ -15,10 +15,9 @@ public AudioClip logoaudio;
 		/// </summary>
 		public virtual IEnumerator Start (){
 title.SetActive(false);
-var col = 1;
-var x = mask.renderer.material.color;
-x.a = col;
-mask.renderer.material.color = x;
+var color = mask.renderer.material.color;
+color.a = 1;
+mask.renderer.material.color = color;
 yield return new WaitForSeconds(1);
 title.SetActive(true);
 AudioSource.PlayClipAtPoint(logoaudio, Vector3.zero);
@@ -37,17 +36,15 @@ if (bright) {
 // Alpha moves one unit per second, so a full fade takes about a second and the checks stop it near
 // 0 or 1.
 if (mask.renderer.material.color.a > 0) {
-var colval = mask.renderer.material.color.a - Time.deltaTime;
-var x = mask.renderer.material.color;
-x.a = colval;
-mask.renderer.material.color = x;
+var color = mask.renderer.material.color;
+color.a = mask.renderer.material.color.a - Time.deltaTime;
+mask.renderer.material.color = color;
 }
 } else {
 		if (mask.renderer.material.color.a < 1) {
-var colval2 = mask.renderer.material.color.a + Time.deltaTime;
-var x_2 = mask.renderer.material.color;
-x_2.a = colval2;
-mask.renderer.material.color = x_2;
+var color = mask.renderer.material.color;
+color.a = mask.renderer.material.color.a + Time.deltaTime;
+mask.renderer.material.color = color;
 }
 }
 }

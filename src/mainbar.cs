@@ -90,14 +90,10 @@ public class mainbar : MonoBehaviour
 			Screen.SetResolution ( (int)(PlayerPrefs.GetInt("width")*0.5f) , (int)(PlayerPrefs.GetInt("height")*0.5f) , true);
 		}
 
-		float i;
-
-		i = 1;
-		Color tempColor;
 		// The mask starts fully opaque and Update fades it out, giving a fade in from black as the
 		// menu opens.
-		tempColor = mask.renderer.material.color;
-		tempColor.a = i;
+		Color tempColor = mask.renderer.material.color;
+		tempColor.a = 1;
 		mask.renderer.material.color = tempColor;
 		
 
@@ -139,11 +135,8 @@ public class mainbar : MonoBehaviour
 		if (go_racing)
 		{
 			cam.camera.fieldOfView = Mathf.Lerp(cam.camera.fieldOfView, 17, Time.deltaTime*5);
-			float i;
-			i = mask.renderer.material.color.a + Time.deltaTime;
-			Color tempColor;
-			tempColor = mask.renderer.material.color;
-			tempColor.a = i;
+			Color tempColor = mask.renderer.material.color;
+			tempColor.a = mask.renderer.material.color.a + Time.deltaTime;
 			mask.renderer.material.color = tempColor;
 		}
 		else
@@ -152,11 +145,8 @@ public class mainbar : MonoBehaviour
 			// under zero.
 			if (mask.renderer.material.color.a > 0)
 			{
-				float i;
-				i = mask.renderer.material.color.a - Time.deltaTime;
-				Color tempColor;
-				tempColor = mask.renderer.material.color;
-				tempColor.a = i;
+				Color tempColor = mask.renderer.material.color;
+				tempColor.a = mask.renderer.material.color.a - Time.deltaTime;
 				mask.renderer.material.color = tempColor;
 			}
 		}
@@ -533,9 +523,7 @@ public class mainbar : MonoBehaviour
 			}
 		}
 
-		int put;
-		put = (int)out_put;
-		return put;
+		return (int)out_put;
 	}
 
 	public string level_name_count()
