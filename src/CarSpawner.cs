@@ -63,50 +63,45 @@ public class CarSpawner : MonoBehaviour {
 	}
 	
 	public virtual void  dead_car (){
-		car_shadow cshadow = null;
 		// Expects a car_shadow component on current_car.
-		cshadow = (car_shadow)current_car.GetComponent("car_shadow");
+		car_shadow cshadow = (car_shadow)current_car.GetComponent("car_shadow");
 		Object.Destroy(cshadow.mapmark);
 		Object.Destroy(current_car);
 		return;
 	}
 
 	public virtual void  born_ai (){
-		foreach(GameObject little in ai_pos){
-			GameObject ua = null;
-			ai_contrl ai_pos1 = null;
-			int traid = 0;
+		foreach(GameObject start_pos in ai_pos){
+			int ai_car_id = 0;
 			// Each level picks from its own slice of car_all (the max is exclusive): 0→0-3 up to
 			// 4→15-16. car_all needs at least 17 entries. Any other level uses car 0.
 			if ( level == 0 )
-				traid = Random.Range(0,4);
+				ai_car_id = Random.Range(0,4);
 			else if ( level == 1 )
-				traid = Random.Range(4,8);
+				ai_car_id = Random.Range(4,8);
 			else if ( level == 2 )
-				traid = Random.Range(8,12);
+				ai_car_id = Random.Range(8,12);
 			else if ( level == 3 )
-				traid = Random.Range(12,15);
+				ai_car_id = Random.Range(12,15);
 			else if ( level == 4 )
-				traid = Random.Range(15,17);
+				ai_car_id = Random.Range(15,17);
 			
 			
 			
-			ua = (GameObject)Object.Instantiate(car_all[traid],little.transform.position,little.transform.rotation);
-			ai_pos1 = (ai_contrl)ua.GetComponent("ai_contrl");
+			GameObject ai_car = (GameObject)Object.Instantiate(car_all[ai_car_id],start_pos.transform.position,start_pos.transform.rotation);
+			ai_contrl aicontrol = (ai_contrl)ai_car.GetComponent("ai_contrl");
 			// The bonus grows with (level*9+stage)/45.1. For level 2, stage 3 that is about 0.466,
 			// giving about +15.8 torque and +130 topSpeed.
-			ai_pos1.maxTorque = Random.value * 10 + 45 + (level * 9 + stage)/45.1f * 34;
-			ai_pos1.topSpeed = Random.value * 20 + 170 + (level * 9 + stage)/45.1f * 280;
+			aicontrol.maxTorque = Random.value * 10 + 45 + (level * 9 + stage)/45.1f * 34;
+			aicontrol.topSpeed = Random.value * 20 + 170 + (level * 9 + stage)/45.1f * 280;
 			
 		}
 		return;
 	}
 
 	public virtual void  born_player (){
-		GameObject player_car = null;
-		player_car = (GameObject)Object.Instantiate(car_all[car_id],player_pos.transform.position,player_pos.transform.rotation);
-		car_control ccontrol = null;
-		ccontrol = (car_control)player_car.GetComponent("car_control");	
+		GameObject player_car = (GameObject)Object.Instantiate(car_all[car_id],player_pos.transform.position,player_pos.transform.rotation);
+		car_control ccontrol = (car_control)player_car.GetComponent("car_control");	
 		//拉入参数
 		ccontrol.max_speed = car_info[car_id].car_speed;
 		// A lower car_acc gives more torque. A value of 3 gives (7-3)*6+35 = 59.
@@ -114,8 +109,7 @@ public class CarSpawner : MonoBehaviour {
 		// For example, a car_tire of 5 gives (9+1.9)/1000 = 0.0109.
 		ccontrol.stiffness = (car_info[car_id].car_tire *1.8f + 1.9f)/1000;
 		
-		cam_control caminput = null;
-		caminput = (cam_control)Camera.main.GetComponent("cam_control");
+		cam_control caminput = (cam_control)Camera.main.GetComponent("cam_control");
 		caminput.car_control = ccontrol;
 		caminput.setup_car();
 	}
