@@ -174,8 +174,7 @@ wheel_fl_rot.transform.localEulerAngles = new Vector3 (wheel_fl_rot.transform.lo
 wheel_fr_rot.transform.localEulerAngles = new Vector3 (wheel_fr_rot.transform.localEulerAngles.x , wheel_fr_rot.transform.localEulerAngles.y , 0);
 wheel_fl_rot.transform.localEulerAngles = new Vector3 (wheel_fl_rot.transform.localEulerAngles.x , 30 * car_dir , wheel_fl_rot.transform.localEulerAngles.z);
 wheel_fr_rot.transform.localEulerAngles = new Vector3 (wheel_fr_rot.transform.localEulerAngles.x , 30 * car_dir , wheel_fr_rot.transform.localEulerAngles.z);
-	// car_stop is set to false earlier in every Update, so this braking branch never runs in the
-	// shown code.
+	// car_stop is set to false earlier in every Update, so this braking branch never runs.
 	if(car_stop == true){
 		car_move = Mathf.Lerp(car_move,-1,Time.deltaTime * stop_value);
 		
