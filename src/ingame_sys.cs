@@ -92,7 +92,7 @@ if (final_score_bar.activeSelf) {
 // While the score bar is up the mask fades in at half alpha per second; before the start it fades
 // out at 0.4 per second.
 var color = cam_control.mask.renderer.material.color;
-color.a = cam_control.mask.renderer.material.color.a + Time.deltaTime * 0.5f;
+color.a += Time.deltaTime * 0.5f;
 cam_control.mask.renderer.material.color = color;
 } else {
 var color = cam_control.mask.renderer.material.color;
@@ -101,7 +101,7 @@ cam_control.mask.renderer.material.color = color;
 }
 } else {
 var color = cam_control.mask.renderer.material.color;
-color.a = cam_control.mask.renderer.material.color.a - Time.deltaTime * 0.4f;
+color.a -= Time.deltaTime * 0.4f;
 cam_control.mask.renderer.material.color = color;
 }
 }

@@ -37,13 +37,13 @@ if (bright) {
 // 0 or 1.
 if (mask.renderer.material.color.a > 0) {
 var color = mask.renderer.material.color;
-color.a = mask.renderer.material.color.a - Time.deltaTime;
+color.a -= Time.deltaTime;
 mask.renderer.material.color = color;
 }
 } else {
 		if (mask.renderer.material.color.a < 1) {
 var color = mask.renderer.material.color;
-color.a = mask.renderer.material.color.a + Time.deltaTime;
+color.a += Time.deltaTime;
 mask.renderer.material.color = color;
 }
 }

@@ -136,7 +136,7 @@ public class mainbar : MonoBehaviour
 		{
 			cam.camera.fieldOfView = Mathf.Lerp(cam.camera.fieldOfView, 17, Time.deltaTime*5);
 			Color tempColor = mask.renderer.material.color;
-			tempColor.a = mask.renderer.material.color.a + Time.deltaTime;
+			tempColor.a += Time.deltaTime;
 			mask.renderer.material.color = tempColor;
 		}
 		else
@@ -146,7 +146,7 @@ public class mainbar : MonoBehaviour
 			if (mask.renderer.material.color.a > 0)
 			{
 				Color tempColor = mask.renderer.material.color;
-				tempColor.a = mask.renderer.material.color.a - Time.deltaTime;
+				tempColor.a -= Time.deltaTime;
 				mask.renderer.material.color = tempColor;
 			}
 		}
